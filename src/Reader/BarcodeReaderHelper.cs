@@ -26,9 +26,12 @@ namespace QuaraNo.Common.Pdf.Barcode.Reader
 
     public virtual BaseLuminanceSource CreateLuminanceSource(SixLabors.ImageSharp.Image image)
     {
-      // Converts any pixel format to Rgba32 first; the clone is a new image the caller does not
-      // dispose.
-      return new BarcodeLuminanceSource<Rgba32>(image.CloneAs<Rgba32>());
+      // Converts any pixel format to Rgba32 first; the luminance source copies the pixels, so the
+      // clone is disposed here.
+      using (var clone = image.CloneAs<Rgba32>())
+      {
+        return new BarcodeLuminanceSource<Rgba32>(clone);
+      }
     }
 
     /// <summary>
