@@ -22,8 +22,7 @@ namespace QuaraNo.Common.Pdf.Barcode
       JsonSettings.DateTimeZoneHandling = DateTimeZoneHandling.Utc;
       JsonSettings.DateFormatHandling = DateFormatHandling.IsoDateFormat;
 
-      var resolver = new DefaultContractResolver();
-      JsonSettings.ContractResolver = resolver;
+      JsonSettings.ContractResolver = new DefaultContractResolver();
 
       // Enums are written as names but integer values are still accepted when read.
       JsonSettings.Converters.Add(new StringEnumConverter()
