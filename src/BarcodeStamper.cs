@@ -118,10 +118,10 @@ namespace QuaraNo.Common.Pdf.Barcode
     {
       iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(imageStream.ToArray());
 
-      PdfContentByte cov = stamper.GetOverContent(page);
+      PdfContentByte overContent = stamper.GetOverContent(page);
 
       // Scales the image to the rectangle and places its lower-left corner at (left, bottom).
-      cov.AddImage(image, right - left, 0, 0, top - bottom, left, bottom);
+      overContent.AddImage(image, right - left, 0, 0, top - bottom, left, bottom);
     }
 
     public virtual (int Width, int Height) CreateCode(MemoryStream stream, object model)
@@ -129,16 +129,16 @@ namespace QuaraNo.Common.Pdf.Barcode
       // Requested pixel size; ZXing may return other dimensions, so the actual ones are returned.
       int width = 500;
       int height = 500;
-      string stringToImport;
+      string stringToEncode;
 
       // A string is encoded as is; any other model is serialized to compact JSON first.
       if (model is string)
       {
-        stringToImport = (string)model;
+        stringToEncode = (string)model;
       }
       else
       {
-        stringToImport = JsonConvert.SerializeObject(model, JsonSettings);
+        stringToEncode = JsonConvert.SerializeObject(model, JsonSettings);
       }
 
       var qrCodeWriter = new BarcodeWriterPixelData
@@ -154,7 +154,7 @@ namespace QuaraNo.Common.Pdf.Barcode
         },
       };
 
-      ZXing.Rendering.PixelData pixelData = qrCodeWriter.Write(stringToImport);
+      ZXing.Rendering.PixelData pixelData = qrCodeWriter.Write(stringToEncode);
 
       // creating the bitmap image by the pixel data and returning
       // from here
